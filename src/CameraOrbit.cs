@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class CameraOrbit : MonoBehaviour
+{
+    public string TargetTag;
+
+    public GameObject Target;
+
+    public float RotSpeed;
+
+    public float Delay;
+
+    private float timer;
+
+    public Transform Pivot;
+
+    public virtual IEnumerator Start()
+    {
+        // The camera is parented at the pivot's own position and rotation, so its local position
+        // and angles are offsets from the pivot that ChangeCam sets.
+        Pivot = new GameObject("CamPivot").transform;
+        transform.position = Pivot.position;
+        transform.rotation = Pivot.rotation;
+        transform.parent = Pivot;
+        int a = 180;
+        Vector3 b = transform.localEulerAngles;
+        float g;
+        transform.localEulerAngles = new Vector3(b.x, b.y, g = a);
+        ChangeCam();
+        // Until this lookup runs, Target stays null and FixedUpdate leaves the pivot where it is.
+        // If nothing carries TargetTag, it never moves.
+        yield return new WaitForSeconds(0.001f);
+        Target = GameObject.FindGameObjectWithTag(TargetTag);
+    }
+
+    public virtual void ChangeCam()
+    {
+        var a = UnityEngine.Random.Range(0f, 35f);
+        Vector3 b = Pivot.localEulerAngles;
+        float f;
+        Pivot.localEulerAngles = new Vector3(f = a, b.y, b.z);
+        var c = UnityEngine.Random.Range(0f, 360f);
+        Vector3 d = Pivot.localEulerAngles;
+        float e;
+        Pivot.localEulerAngles = new Vector3(d.x, e = c, d.z);
+        // A negative local Z puts the camera behind the pivot.
+        float g = UnityEngine.Random.Range(-3f, -6f);
+        Vector3 h = transform.localPosition;
+        float a0;
+        transform.localPosition = new Vector3(h.x, h.y, a0 = g);
+        float i = UnityEngine.Random.Range(160f, 200f);
+        // Needs at least one child, or GetChild throws.
+        Vector3 j = transform.GetChild(0).localEulerAngles;
+        float a1;
+        transform.GetChild(0).localEulerAngles = new Vector3(j.x, j.y, a1 = i);
+        Delay = UnityEngine.Random.Range(2f, 6f);
+        timer = 0;
+    }
+
+    public virtual void FixedUpdate()
+    {
+        if (Target != null)
+        {
+            // The pivot follows a point 1.4 units ahead of the target.
+            Pivot.transform.position = Target.transform.position + Target.transform.forward * 1.4f;
+            // The timer grows a fixed 0.025 per physics step, so Delay 4 means 160 steps.
+            if (timer >= Delay)
+                ChangeCam();
+            else
+                timer = (float)(timer + 0.025f);
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
