@@ -12,6 +12,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        const float Grip = 9.81f;
         public Vector3 velocity;
         public float mass = 1;
         public Vector3 centerOfMass;
@@ -24,8 +25,9 @@ namespace UnityEngine
             if (wheels.Count > 0)
             {
                 float v = Vector3.Dot(velocity, transform.forward);
-                v += wheels.Sum(w => w.motorTorque / w.radius) / mass * dt;
-                float brake = wheels.Sum(w => Math.Abs(w.brakeTorque) / w.radius) / mass * dt;
+                // The tyres grip up to 1 g: more torque makes them slip, not push harder.
+                v += Mathf.Clamp(wheels.Sum(w => w.motorTorque / w.radius) / mass, -Grip, Grip) * dt;
+                float brake = Math.Min(wheels.Sum(w => Math.Abs(w.brakeTorque) / w.radius) / mass, Grip) * dt;
                 v = Math.Abs(v) <= brake ? 0 : v - Math.Sign(v) * brake;
                 var axle = wheels.Select(w => (wheel: w, z: transform.InverseTransformDirection(w.transform.position - transform.position).z)).ToList();
                 float front = axle.Max(a => a.z), wheelbase = front - axle.Min(a => a.z);
@@ -148,8 +150,8 @@ namespace UnityEngine
                     now.Add((a, b));
                     if (contacts.Contains((a, b)))
                         continue;
-                    // The axis of least overlap gives the normal, pointing from b to a.
-                    int axis = Enumerable.Range(0, 3).OrderBy(k => Math.Min(a.Max(k) - b.Min(k), b.Max(k) - a.Min(k))).First();
+                    // The level axis of least overlap gives the normal, pointing from b to a.
+                    int axis = new[] { 0, 2 }.OrderBy(k => Math.Min(a.Max(k) - b.Min(k), b.Max(k) - a.Min(k))).First();
                     float depth = Math.Min(a.Max(axis) - b.Min(axis), b.Max(axis) - a.Min(axis));
                     var normal = new Vector3(axis == 0 ? 1 : 0, axis == 1 ? 1 : 0, axis == 2 ? 1 : 0);
                     if (a.Min(axis) + a.Max(axis) < b.Min(axis) + b.Max(axis))
