@@ -156,7 +156,7 @@ public static class Program
             Box(o, 1.8f, 1, 4.4f, 0.8f);
             var car = o.AddComponent<Car>();
             (car.Price, car.MinLevel, car.Engine, car.MaxEngineTorque, car.DriveWheelsFR, car.BrakeTorque) = (price, level, engine, hp, drive, brake);
-            (car.MaxAngle, car.Gears, car.CrashFX) = (30, new int[6], crash);
+            (car.MaxAngle, car.Gears, car.CrashFX, car.TurboBar) = (30, new int[6], crash, 1);
             (car.BodyColor, car.RimsColor, car.TintColor) = (paint[0], paint[1], paint[2]);
             Wheels(o, paint[1]);
             car.Nitro = Part("Nitro", o, false);
