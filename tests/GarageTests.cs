@@ -190,7 +190,7 @@ public class GarageTests : Game
     {
         BuyFirstCar();
         Do("wait 1");
-        Assert.InRange(GameObject.Find("Turntable").transform.eulerAngles.y, 10, 12);
+        Assert.InRange(GameObject.Find("Turntable").transform.localEulerAngles.y, 10, 12);
         Assert.Equal(20, Car.transform.Find("FL/Wheel").localEulerAngles.y, 2);
         Assert.Equal(0, Car.RR.motorTorque);
         Assert.Equal(0, Car.transform.position.z);

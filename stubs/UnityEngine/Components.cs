@@ -20,8 +20,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSpeed;
-        public int particleCount;
-        public void Emit(int count) => particleCount += count;
+        public void Emit(int count) { }
     }
 
     public class Texture : Object

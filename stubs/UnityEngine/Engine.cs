@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static int scene = -1, nextScene = -1;
         public static bool quit;
 
-        public static IEnumerable<string> SceneNames => scenes.Select(s => s.name);
+        internal static IEnumerable<string> SceneNames => scenes.Select(s => s.name);
         public static IEnumerable<GameObject> SceneObjects => objects.Where(o => o.inScene);
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            if (original is GameObject go)
-                return Engine.Clone(go, go.transform.position, go.transform.rotation);
             var copy = original.MemberwiseCopy();
             copy.name = original.name + "(Clone)";
             return copy;
@@ -185,7 +183,6 @@ namespace UnityEngine
         }
 
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 forward => rotation * Vector3.forward;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

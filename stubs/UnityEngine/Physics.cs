@@ -123,8 +123,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public static class Physics
@@ -213,7 +211,7 @@ namespace UnityEngine
                 if (near <= far)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { collider = box, point = origin + direction * near, distance = near };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;
