@@ -13,10 +13,10 @@ public abstract class Game : IDisposable
     readonly TextWriter console = Console.Out;
     protected readonly StringWriter Output = new StringWriter();
 
-    protected Game(params string[] options)
+    protected Game()
     {
         Console.SetOut(Output);
-        Program.Start(options.Length > 0 ? options : new[] { "--seed", "1" });
+        Program.Start("--seed", "1");
     }
 
     public void Dispose()
