@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float Step = 0.02f;
+        const float Step = 0.02f;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static List<(MonoBehaviour owner, IEnumerator routine, double wake)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
@@ -42,8 +42,7 @@ namespace UnityEngine
 
         static void Clear()
         {
-            foreach (var o in objects)
-                o.destroyed = true;
+            objects.ForEach(Kill);
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
             routines.Clear();
@@ -173,13 +172,16 @@ namespace UnityEngine
             {
                 go.transform.parent = null;
                 foreach (var o in Hierarchy(go))
-                {
-                    o.destroyed = true;
-                    o.components.ForEach(c => c.destroyed = true);
-                }
+                    Kill(o);
                 objects.RemoveAll(o => o.destroyed);
                 behaviours.RemoveAll(b => b.gameObject.destroyed);
             }
+        }
+
+        static void Kill(GameObject o)
+        {
+            o.destroyed = true;
+            o.components.ForEach(c => c.destroyed = true);
         }
 
         internal static IEnumerable<GameObject> Hierarchy(GameObject root) =>
