@@ -97,7 +97,7 @@ namespace UnityEngine
                 else if (r.wake <= time + 1e-6 && Live(r.owner))
                 {
                     routines.RemoveAt(i--);
-                    Advance(r.owner, r.routine);
+                    StartCoroutine(r.owner, r.routine);
                 }
             }
             foreach (var d in doomed.Where(d => d.when <= time + 1e-6).ToList())
@@ -148,9 +148,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine) => Advance(owner, routine);
-
-        static void Advance(MonoBehaviour owner, IEnumerator routine)
+        /// <summary>Runs a coroutine to its next yield and keeps it until its wait is over.</summary>
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             try
             {

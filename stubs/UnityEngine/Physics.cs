@@ -129,12 +129,13 @@ namespace UnityEngine
     {
         internal static HashSet<(BoxCollider, BoxCollider)> contacts = new HashSet<(BoxCollider, BoxCollider)>();
 
-        internal static IEnumerable<BoxCollider> Boxes() =>
-            Engine.SceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>());
+        static IEnumerable<T> Live<T>() => Engine.SceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>());
+
+        internal static IEnumerable<BoxCollider> Boxes() => Live<BoxCollider>();
 
         internal static void Simulate(float dt)
         {
-            foreach (var body in Engine.SceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+            foreach (var body in Live<Rigidbody>().ToList())
                 body.Move(dt);
             var boxes = Boxes().ToList();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
