@@ -175,6 +175,14 @@ public class RaceTests : Game
         var red = Enumerable.Range(0, 12).Select(_ => { Do("wait 0.02"); return cop.RedLight.activeSelf; }).ToList();
         Assert.Contains(true, red);
         Assert.Contains(false, red);
+        Do("press W", "wait 1", "press LeftArrow", "wait 0.6", "release LeftArrow", "press RightArrow", "wait 0.56", "release RightArrow", "wait 12.5");
+        Assert.Single(Engine.SceneObjects, o => o.name == "CrashFX(Clone)");
+        Do("wait 2");
+        Assert.InRange(Car.transform.position.z, 195, 195.7f);
+        Assert.Equal(0, Car.Speed);
+        Assert.False(Car.Finish);
+        Assert.DoesNotContain(Engine.SceneObjects, o => o.name == "CrashFX(Clone)");
+        Do("release W", "click Race Restart", "wait 4.3");
         SwerveIntoTheCop();
         Assert.True(Car.Finish);
         Assert.Equal("CRASHED!", Text("FinishText"));

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's physics: not Unity itself, and plain, enough for a race on a
 // straight road. A body with wheels moves along its forward axis, driven and braked by the wheels'
 // torques and turned by its front wheels; box colliders report new contacts, and a body stops
-// against a collider that has no body.
+// against a collider that has no body on every step of contact.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,8 +147,6 @@ namespace UnityEngine
                     if (ra == rb || Enumerable.Range(0, 3).Any(k => a.Min(k) >= b.Max(k) + 0.01f || b.Min(k) >= a.Max(k) + 0.01f))
                         continue;
                     now.Add((a, b));
-                    if (contacts.Contains((a, b)))
-                        continue;
                     // The level axis of least overlap gives the normal, pointing from b to a.
                     int axis = new[] { 0, 2 }.OrderBy(k => Math.Min(a.Max(k) - b.Min(k), b.Max(k) - a.Min(k))).First();
                     float depth = Math.Min(a.Max(axis) - b.Min(axis), b.Max(axis) - a.Min(axis));
@@ -163,6 +161,8 @@ namespace UnityEngine
                         Stop(ra, normal * depth);
                     else if (ra == null)
                         Stop(rb, normal * -depth);
+                    if (contacts.Contains((a, b)))
+                        continue;
                     Send(a, b, relative, point, normal);
                     Send(b, a, relative * -1, point, normal * -1);
                 }
