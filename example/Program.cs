@@ -51,9 +51,12 @@ public static class Program
                 Input.mouseScrollDelta = default;
                 break;
             case "click":
+            case "slide":
                 var target = GameObject.Find(w[1]);
                 if (target == null)
                     Console.WriteLine("no active object " + w[1]);
+                else if (w[0] == "slide")
+                    target.GetComponent<Slider>().value = Number(2);
                 else
                     target.SendMessage(w[2], w.Length > 3 ? w[3] : null);
                 break;
@@ -174,9 +177,9 @@ public static class Program
         }
         return new[]
         {
-            Make("Kaze 200", 4000, 1, "I4 2.0", 300, 1, 300),
-            Make("Raiden GT", 20000, 1, "V6 3.0", 420, 1, 350),
-            Make("Shogun R", 45000, 2, "I6 2.6", 550, 0.5f, 400),
+            Make("Kaze", 4000, 1, "I4 2.0", 300, 1, 300),
+            Make("Raiden", 20000, 1, "V6 3.0", 420, 1, 350),
+            Make("Shogun", 45000, 2, "I6 2.6", 550, 0.5f, 400),
         };
     }
 

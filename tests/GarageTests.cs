@@ -17,7 +17,7 @@ public class GarageTests : Game
         Assert.Equal("EXP: 0/1000", Text("Exp"));
         Assert.Contains("Appodeal: set up for ad types 3", Output.ToString());
         BuyFirstCar();
-        Assert.Equal("Kaze 200", Text("CarName"));
+        Assert.Equal("Kaze", Text("CarName"));
         Assert.Equal("300HP", Text("HP"));
         ToRace();
         PlayerPrefs.SetInt("Level", 25);
@@ -35,7 +35,7 @@ public class GarageTests : Game
         Assert.True(Shown("Loading"));
         Do("wait 0.6");
         Assert.False(Shown("Loading"));
-        Assert.Equal("Kaze 200", Car.name);
+        Assert.Equal("Kaze", Car.name);
         Do("click Garage BuyCar");
         Assert.Equal("BUY THIS CAR?", Text("text"));
         Assert.Equal("4000$", Text("Price"));
@@ -45,10 +45,10 @@ public class GarageTests : Game
         Assert.Equal("DRIVE THIS CAR?", Text("text"));
         Assert.Equal("OWNED", Text("Price"));
         Do("click Garage Next", "wait 1.1");
-        Assert.Equal("Raiden GT", Car.name);
+        Assert.Equal("Raiden", Car.name);
         Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
         Do("click Garage Back", "wait 1.1");
-        Assert.Equal("Kaze 200", Car.name);
+        Assert.Equal("Kaze", Car.name);
         Assert.True(Shown("MenuTab"));
     }
 
@@ -57,7 +57,7 @@ public class GarageTests : Game
     {
         Do("click Garage GoCarShop", "wait 1.1", "click Garage Next", "wait 1.1", "click Garage BuyCar", "click Garage BuyCarNow");
         Assert.Equal(5500, Money);
-        Assert.Equal(0, PlayerPrefs.GetInt("Raiden GT"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Raiden"));
         Assert.Equal(0, PlayerPrefs.GetInt("Car"));
         Do("click Garage Next", "wait 1.1", "click Garage BuyCar");
         Assert.Equal("UNLOCK AT 2 LEVEL", Text("Text"));
@@ -106,11 +106,12 @@ public class GarageTests : Game
     {
         BuyFirstCar();
         var body = Car.BodyColor;
-        Do("click Garage GoTuningShop", "click Garage GoPaint", "click Garage GoPaintBody", "click Garage SetHUE 120");
-        Assert.Equal(new Color(0, 1, 0), body.color);
-        Do("click Garage Back");
+        Do("click Garage GoTuningShop", "click Garage GoPaint", "click Garage GoPaintBody", "wait 0.02", "slide Hs 120", "slide Ss 0.5");
+        Assert.Equal(new Color(0.5f, 1, 0.5f), body.color);
+        Do("click Garage Back", "click Garage GoPaintRims", "wait 0.02");
         Assert.Equal(new Color(1, 1, 1), body.color);
-        Do("click Garage GoPaintBody", "click Garage SetHUE 240", "click Garage SavePaint");
+        Assert.Equal(1, Garage.S);
+        Do("click Garage Back", "click Garage GoPaintBody", "wait 0.02", "slide Hs 240", "click Garage SavePaint");
         Assert.Equal(1400, Money);
         Do("click Garage Back", "wait 0.02");
         ToRace();

@@ -213,6 +213,12 @@ public class RaceTests : Game
         Assert.True(Car.Nitrolb < 5);
         Do("click AndroidInput SetGas false", "click AndroidInput SetBrake true", "wait 0.5");
         Assert.True(Car.FL.brakeTorque > 0);
+        var speed = Car.Speed;
+        Do("click AndroidInput SetBrake false", "click Kaze SetGas true", "wait 1");
+        Assert.True(Car.Speed > speed);
+        speed = Car.Speed;
+        Do("click Kaze SetGas false", "click Kaze SetBrake true", "wait 0.5");
+        Assert.True(Car.Speed < speed - 10);
     }
 
     [Fact]
