@@ -270,7 +270,7 @@ public static class Program
 
         var rig = new GameObject("CameraRig").AddComponent<CameraOrbit>();
         rig.TargetTag = "Player";
-        Node("Main Camera", rig.gameObject).tag = "MainCamera";
+        Node("Main Camera", Node("CameraRoll", rig.gameObject)).tag = "MainCamera";
 
         var canvas = UI("Canvas", null);
         var raceUI = UI("RaceUI", canvas);

@@ -240,6 +240,7 @@ public class RaceTests : Game
         var pivot = camera.parent;
         Assert.True(Vector3.Distance(pivot.position, Car.transform.position + Car.transform.forward * 1.4f) < 1);
         Assert.InRange(camera.localPosition.z, -6, -3);
+        Assert.True((Car.MainCam.transform.rotation * Vector3.up).y > 0.75f);
         var angles = pivot.localEulerAngles;
         Do("wait 6");
         Assert.NotEqual(angles, pivot.localEulerAngles);
