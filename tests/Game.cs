@@ -44,12 +44,12 @@ public abstract class Game : IDisposable
     /// <summary>From the garage to the race, past the 4 s start hold.</summary>
     protected static void ToRace() => Do("click Garage Race", "wait 4.3");
 
-    /// <summary>Full throttle, shifting up near the red light, to the finish.</summary>
+    /// <summary>Full throttle, shifting up near the red light and holding nitro from the third upshift, to the finish.</summary>
     protected static void DriveToFinish()
     {
         Do("press W");
         foreach (var wait in new[] { "1.92", "2.62", "2.86", "3.32", "3.74" })
-            Do("wait " + wait, "press LeftShift", "wait 0.02", "release LeftShift");
+            Do("wait " + wait, "press LeftShift", "wait 0.02", "release LeftShift", wait == "2.86" ? "press LeftAlt" : "");
         Do("wait 14");
     }
 }

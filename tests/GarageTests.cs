@@ -195,5 +195,6 @@ public class GarageTests : Game
         Assert.Equal(20, Car.transform.Find("FL/Wheel").localEulerAngles.y, 2);
         Assert.Equal(0, Car.RR.motorTorque);
         Assert.Equal(0, Car.transform.position.z);
+        Assert.False(float.IsNaN(Car.GetComponent<AudioSource>().pitch));
     }
 }

@@ -61,6 +61,7 @@ public class RaceTests : Game
     public void BotIsPaintedTakesThePlayersPowerFollowsTheWayAndBrakesAfterTheFinish()
     {
         BuyFirstCar();
+        Buy("Nitrous");
         Do("click Garage Race", "wait 0.5");
         var bot = Bot;
         var shell = bot.BodyMesh.transform.GetChild(0).GetComponent<Renderer>();
@@ -69,8 +70,11 @@ public class RaceTests : Game
         Assert.NotEqual(bot.Neon.activeSelf, bot.Shadow.activeSelf);
         Assert.Equal(Car.DriveWheelsFR, bot.DriveWheelsFR);
         Assert.InRange(bot.Gears[5], 390 - 10, 390 + 14);
+        Do("wait 3.4");
         Assert.False(bot.Started);
-        Do("wait 4");
+        Assert.Equal(0, bot.GearIndex);
+        Assert.Equal(3, bot.Nitrolb);
+        Do("wait 0.6");
         Assert.True(bot.Started);
         Do("wait 10");
         Assert.InRange(bot.WayIndex, 3, 20);
@@ -104,19 +108,20 @@ public class RaceTests : Game
     {
         BuyFirstCar();
         Buy("Turbocharger");
+        Buy("Nitrous");
         PlayerPrefs.SetInt("Exp", 900);
-        ToRace();
+        Do("click Garage Race", "wait 4");
         var prize = GameObject.Find("Race").GetComponent<Race>().Prize;
         Assert.InRange(prize, 250, 349);
         DriveToFinish();
         Assert.Equal("FINISH! YOU WIN!", Text("FinishText"));
         Assert.Equal("+ " + prize + "$", Text("PrizeText"));
         Assert.StartsWith("RACE TIME ---------------- 2", Text("TimeText"));
-        Assert.Equal(1500 - 566 + prize, Money);
+        Assert.Equal(1500 - 566 - 510 + prize, Money);
         Assert.Equal(10, PlayerPrefs.GetInt("Level"));
         Assert.Equal(0, PlayerPrefs.GetInt("Exp"));
         Do("wait 1");
-        Assert.Equal(1500 - 566 + prize, Money);
+        Assert.Equal(1500 - 566 - 510 + prize, Money);
     }
 
     [Fact]
