@@ -159,7 +159,7 @@ public static class Program
             Box(o, 1.8f, 1, 4.4f, 0.8f);
             var car = o.AddComponent<Car>();
             (car.Price, car.MinLevel, car.Engine, car.MaxEngineTorque, car.DriveWheelsFR, car.BrakeTorque) = (price, level, engine, hp, drive, brake);
-            (car.MaxAngle, car.Gears, car.CrashFX, car.TurboBar) = (30, new[] { 70, 170, 270, 370, 470, 650 }, crash, 1);
+            (car.MaxAngle, car.Gears, car.CrashFX, car.TurboBar) = (30, Gears(), crash, 1);
             (car.BodyColor, car.RimsColor, car.TintColor) = (paint[0], paint[1], paint[2]);
             Wheels(o, paint[1]);
             car.Nitro = Part("Nitro", o, false);
@@ -188,7 +188,7 @@ public static class Program
         var o = Body(name, "Bot");
         Box(o, 1.8f, 1, 4.6f, 0.8f);
         var bot = o.AddComponent<Bot>();
-        bot.Gears = new[] { 70, 170, 270, 370, 470, 650 };
+        bot.Gears = Gears();
         bot.BodyMesh = Node("BodyMesh", o);
         Paintable("Shell", bot.BodyMesh, new Material("Body"), new Material("Glass"));
         Paintable("Kit", bot.BodyMesh, new Material("BodyKit"));
@@ -204,6 +204,9 @@ public static class Program
         bot.Nitro = Part("Nitro", o, false);
         return Engine.Prefab(o);
     }
+
+    /// <summary>A prefab's six-gear table, as Car.Start's formula gives it for 500 HP; the scripts recompute it.</summary>
+    static int[] Gears() => new[] { 70, 170, 270, 370, 470, 650 };
 
     static Material[] Paint() => new[] { new Material("BodyColor"), new Material("RimsColor"), new Material("TintColor") };
 

@@ -48,8 +48,13 @@ public abstract class Game : IDisposable
     protected static void DriveToFinish()
     {
         Do("press W");
-        foreach (var wait in new[] { "1.92", "2.62", "2.86", "3.32", "3.74" })
-            Do("wait " + wait, "press LeftShift", "wait 0.02", "release LeftShift", wait == "2.86" ? "press LeftAlt" : "");
+        var waits = new[] { "1.92", "2.62", "2.86", "3.32", "3.74" };
+        for (int i = 0; i < waits.Length; i++)
+        {
+            Do("wait " + waits[i], "press LeftShift", "wait 0.02", "release LeftShift");
+            if (i == 2)
+                Do("press LeftAlt");
+        }
         Do("wait 14");
     }
 }
