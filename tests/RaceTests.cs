@@ -187,7 +187,10 @@ public class RaceTests : Game
         Assert.Equal(0, Car.Speed);
         Assert.False(Car.Finish);
         Assert.DoesNotContain(Engine.SceneObjects, o => o.name == "CrashFX(Clone)");
-        Do("release W", "click Race Restart", "wait 4.3");
+        Do("release W", "press S", "wait 2");
+        Assert.True(Car.Reverse);
+        Assert.True(Car.transform.position.z < 195);
+        Do("release S", "click Race Restart", "wait 4.3");
         SwerveIntoTheCop();
         Assert.True(Car.Finish);
         Assert.Equal("CRASHED!", Text("FinishText"));

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's physics: not Unity itself, and plain, enough for a race on a
 // straight road. A body with wheels moves along its forward axis, driven and braked by the wheels'
 // torques and turned by its front wheels; box colliders report new contacts, and a body stops
-// against a collider that has no body on every step of contact.
+// moving into a collider that has no body on every step of contact.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,9 +158,9 @@ namespace UnityEngine
                         (Math.Max(a.Min(2), b.Min(2)) + Math.Min(a.Max(2), b.Max(2))) / 2);
                     var relative = (ra?.velocity ?? default) - (rb?.velocity ?? default);
                     if (rb == null)
-                        Stop(ra, normal * depth);
+                        Stop(ra, normal, depth);
                     else if (ra == null)
-                        Stop(rb, normal * -depth);
+                        Stop(rb, normal * -1, depth);
                     if (contacts.Contains((a, b)))
                         continue;
                     Send(a, b, relative, point, normal);
@@ -169,10 +169,13 @@ namespace UnityEngine
             contacts = now;
         }
 
-        static void Stop(Rigidbody body, Vector3 push)
+        // The normal points from the collider to the body: only motion into the collider stops.
+        static void Stop(Rigidbody body, Vector3 normal, float depth)
         {
-            body.velocity = default;
-            body.transform.position = body.transform.position + push;
+            if (Vector3.Dot(body.velocity, normal) < 0)
+                body.velocity = default;
+            if (depth > 0)
+                body.transform.position = body.transform.position + normal * depth;
         }
 
         static void Send(BoxCollider self, BoxCollider other, Vector3 relative, Vector3 point, Vector3 normal)
