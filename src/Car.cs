@@ -991,6 +991,9 @@ if (Finish==false)
 	// car halts.
 	if (GetComponent<Rigidbody>().velocity.magnitude<=0.2f)
 	Reverse=false;
+	// Rolling back with the brake released, the reverse drive stops too.
+	if (Reverse==true)
+	EngineTorque=0;
 
 		FL.brakeTorque=0;
 		FR.brakeTorque=0;

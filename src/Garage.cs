@@ -407,13 +407,13 @@ public class Garage : MonoBehaviour {
 	}
 	public virtual void Next () {
 		
-		if(CarSpawn.car < CarSpawn.Cars.Length-1)
+		if(CarSpawn.car < CarSpawn.Cars.Length-1 && !CarLoad)
 		StartCoroutine(NextCar());
 	}
 	
 	public virtual void Prev () {
 		
-		if(CarSpawn.car >0)
+		if(CarSpawn.car >0 && !CarLoad)
 		StartCoroutine(PrevCar());
 	}
 	public virtual IEnumerator PrevCar () {

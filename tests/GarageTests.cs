@@ -47,6 +47,8 @@ public class GarageTests : Game
         Do("click Garage Next", "wait 1.1");
         Assert.Equal("Raiden", Car.name);
         Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
+        Do("click Garage Next", "click Garage Next", "wait 1.1");
+        Assert.Equal("Shogun", Car.name);
         Do("click Garage Back", "wait 1.1");
         Assert.Equal("Kaze", Car.name);
         Assert.True(Shown("MenuTab"));

@@ -55,6 +55,9 @@ public class RaceTests : Game
         Assert.True(Car.GetComponent<Rigidbody>().velocity.z < -1);
         Do("release S", "wait 0.02");
         Assert.False(Car.Brake);
+        var speed = Car.Speed;
+        Do("wait 1");
+        Assert.True(Car.Speed <= speed);
     }
 
     [Fact]
