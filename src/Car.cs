@@ -901,6 +901,10 @@ if (Finish==false)
 	  	FL.brakeTorque=0;
 		FR.brakeTorque=0;
 		} else {
+		FL.motorTorque=0;
+		FR.motorTorque=0;
+		RL.motorTorque=0;
+		RR.motorTorque=0;
 		FL.brakeTorque=2500;
 		FR.brakeTorque=2500;
 		RL.brakeTorque=2500;
