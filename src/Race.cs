@@ -45,7 +45,7 @@ public class Race : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		// Won starts true, and any bot found ahead at the finish clears it.
+		// Won starts true, and any bot found ahead at the finish before the prize is paid clears it.
 		Won = true;
 
 		yield return new WaitForSeconds (0.01f);
@@ -143,7 +143,7 @@ public class Race : MonoBehaviour
 					for (int n=0;n<Bots.Length;n++)
 					{
 
-						if (Car.transform.position.z < Bots[n].transform.position.z)
+						if (Car.transform.position.z < Bots[n].transform.position.z && !Earned)
 						Won = false;
 
 					}

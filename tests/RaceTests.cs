@@ -125,6 +125,13 @@ public class RaceTests : Game
         Assert.Equal(0, PlayerPrefs.GetInt("Exp"));
         Do("wait 1");
         Assert.Equal(1500 - 566 - 510 + prize, Money);
+        // Slowly over the line, far ahead: the car halts short of the end and the bot passes it later.
+        Do("click Race Restart", "wait 4.3");
+        Car.transform.position = new Vector3(0, 0, 1895);
+        Do("wait 30");
+        Assert.True(Car.transform.position.z < 1930);
+        Assert.True(Bot.transform.position.z > Car.transform.position.z);
+        Assert.Equal("FINISH! YOU WIN!", Text("FinishText"));
     }
 
     [Fact]
