@@ -666,10 +666,10 @@ if (Nitrolb>0)
 
 
 
-	// Boost volume is the pitch ratio above BoostStart/10000, scaled by TurboBar and throttle
-	// clamped to 0..1. BoostStart 4500, ratio 0.9, TurboBar 1 and full throttle: 0.45/1.05, about
+	// Boost volume is the pitch ratio above BoostStart/10000, scaled by TurboBar and throttle (on
+	// Android the gas button) clamped to 0..1. BoostStart 4500, ratio 0.9, TurboBar 1 and full throttle: 0.45/1.05, about
 	// 0.43. Below the start ratio the product is negative.
-	Boost.GetComponent<AudioSource>().volume=(GetComponent<AudioSource>().pitch/EnginePitch-BoostStart/10000f)*(TurboBar/(0.5f+(1-BoostStart/10000f)))*Mathf.Clamp(Input.GetAxis("Vertical"),0,1); //BOOST SOUND CONTROL
+	Boost.GetComponent<AudioSource>().volume=(GetComponent<AudioSource>().pitch/EnginePitch-BoostStart/10000f)*(TurboBar/(0.5f+(1-BoostStart/10000f)))*Mathf.Clamp(Android?(Gas?1:0):Input.GetAxis("Vertical"),0,1); //BOOST SOUND CONTROL
 	Boost.GetComponent<AudioSource>().pitch=GetComponent<AudioSource>().pitch/EnginePitch/1.2f; //BOOST SOUND CONTROL
 
 
