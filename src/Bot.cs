@@ -116,6 +116,13 @@ public class Bot : MonoBehaviour
         BodyColor = Instantiate(BodyColor) as Material; // разовый Instantiate для корректной покраски. без этого каждая из машин будет перетекущивать каждую
         RimColor = Instantiate(RimColor) as Material;
         NeonColor = Instantiate(NeonColor) as Material;
+        for (int m = 0; m < DecalMats.Length; m++)
+        {
+            Material shared = DecalMats[m];
+            DecalMats[m] = Instantiate(shared) as Material;
+            foreach (GameObject decal in DecalsObj)
+                decal.GetComponent<Renderer>().sharedMaterials = System.Array.ConvertAll(decal.GetComponent<Renderer>().sharedMaterials, mat => mat == shared ? DecalMats[m] : mat);
+        }
 
         // -1 means no vinyl; any other value indexes DecalsR and DecalsL, so DecalsL needs at
         // least as many entries as DecalsR.
