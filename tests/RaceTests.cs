@@ -87,12 +87,12 @@ public class RaceTests : Game
         Assert.False(bot.Started);
         Assert.Equal(0, bot.Speed);
         Assert.InRange(bot.transform.position.z, 1903, 1955);
-        var decal = bot.DecalsObj[0].GetComponent<Renderer>().sharedMaterials[0];
-        var (tint, vinyl) = (decal.color, decal.mainTexture);
+        var decal = bot.DecalsObj[0].GetComponent<Renderer>();
+        var (tint, vinyl) = (decal.sharedMaterials[0].color, decal.sharedMaterials[0].mainTexture);
         for (int i = 0; i < 3; i++)
             Do("click BotSpawn SpawnCar", "wait 0.02");
-        Assert.Equal(tint, bot.DecalsObj[0].GetComponent<Renderer>().sharedMaterials[0].color);
-        Assert.Same(vinyl, bot.DecalsObj[0].GetComponent<Renderer>().sharedMaterials[0].mainTexture);
+        Assert.Equal(tint, decal.sharedMaterials[0].color);
+        Assert.Same(vinyl, decal.sharedMaterials[0].mainTexture);
     }
 
     [Fact]
