@@ -121,7 +121,10 @@ public class Bot : MonoBehaviour
             Material shared = DecalMats[m];
             DecalMats[m] = Instantiate(shared) as Material;
             foreach (GameObject decal in DecalsObj)
-                decal.GetComponent<Renderer>().sharedMaterials = System.Array.ConvertAll(decal.GetComponent<Renderer>().sharedMaterials, mat => mat == shared ? DecalMats[m] : mat);
+            {
+                Renderer paint = decal.GetComponent<Renderer>();
+                paint.sharedMaterials = System.Array.ConvertAll(paint.sharedMaterials, mat => mat == shared ? DecalMats[m] : mat);
+            }
         }
 
         // -1 means no vinyl; any other value indexes DecalsR and DecalsL, so DecalsL needs at
