@@ -26,10 +26,8 @@ public class CameraOrbit : MonoBehaviour
         transform.position = Pivot.position;
         transform.rotation = Pivot.rotation;
         transform.parent = Pivot;
-        int a = 180;
-        Vector3 b = transform.localEulerAngles;
-        float g;
-        transform.localEulerAngles = new Vector3(b.x, b.y, g = a);
+        Vector3 angles = transform.localEulerAngles;
+        transform.localEulerAngles = new Vector3(angles.x, angles.y, 180);
         ChangeCam();
         // Until this lookup runs, Target stays null and FixedUpdate leaves the pivot where it is.
         // If nothing carries TargetTag, it never moves.
@@ -39,24 +37,20 @@ public class CameraOrbit : MonoBehaviour
 
     public virtual void ChangeCam()
     {
-        var a = UnityEngine.Random.Range(0f, 35f);
-        Vector3 b = Pivot.localEulerAngles;
-        float f;
-        Pivot.localEulerAngles = new Vector3(f = a, b.y, b.z);
-        var c = UnityEngine.Random.Range(0f, 360f);
-        Vector3 d = Pivot.localEulerAngles;
-        float e;
-        Pivot.localEulerAngles = new Vector3(d.x, e = c, d.z);
+        var tilt = UnityEngine.Random.Range(0f, 35f);
+        Vector3 angles = Pivot.localEulerAngles;
+        Pivot.localEulerAngles = new Vector3(tilt, angles.y, angles.z);
+        var heading = UnityEngine.Random.Range(0f, 360f);
+        angles = Pivot.localEulerAngles;
+        Pivot.localEulerAngles = new Vector3(angles.x, heading, angles.z);
         // A negative local Z puts the camera behind the pivot.
-        float g = UnityEngine.Random.Range(-3f, -6f);
-        Vector3 h = transform.localPosition;
-        float a0;
-        transform.localPosition = new Vector3(h.x, h.y, a0 = g);
-        float i = UnityEngine.Random.Range(160f, 200f);
+        float distance = UnityEngine.Random.Range(-3f, -6f);
+        Vector3 position = transform.localPosition;
+        transform.localPosition = new Vector3(position.x, position.y, distance);
+        float roll = UnityEngine.Random.Range(160f, 200f);
         // Needs at least one child, or GetChild throws.
-        Vector3 j = transform.GetChild(0).localEulerAngles;
-        float a1;
-        transform.GetChild(0).localEulerAngles = new Vector3(j.x, j.y, a1 = i);
+        Vector3 childAngles = transform.GetChild(0).localEulerAngles;
+        transform.GetChild(0).localEulerAngles = new Vector3(childAngles.x, childAngles.y, roll);
         Delay = UnityEngine.Random.Range(2f, 6f);
         timer = 0;
     }
@@ -71,7 +65,7 @@ public class CameraOrbit : MonoBehaviour
             if (timer >= Delay)
                 ChangeCam();
             else
-                timer = (float)(timer + 0.025f);
+                timer += 0.025f;
         }
     }
 
