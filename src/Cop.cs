@@ -44,22 +44,22 @@ public class Cop : MonoBehaviour
             Comb = !Comb;
         }
         else
-            timer = (float)(timer + 0.02f);
+            timer += 0.02f;
     }
 
     public virtual void OnCollisionEnter(Collision col)
     {
         if (col.gameObject.tag != "Player")
         {
-            ContactPoint a = col.contacts[0];
+            ContactPoint contact = col.contacts[0];
             // Turns the effect so its up axis follows the contact normal.
-            Quaternion b = Quaternion.FromToRotation(Vector3.up, a.normal);
+            Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
             // Contacts at a relative speed of 3 or less make no sound or sparks.
             if (!(col.relativeVelocity.magnitude <= 3))
             {
                 CrashSound.Play();
-                GameObject c = (GameObject)Instantiate(CrashFX, a.point, b);
-                Destroy(c, 1f);
+                GameObject cr = (GameObject)Instantiate(CrashFX, contact.point, rot);
+                Destroy(cr, 1f);
             }
         }
     }
