@@ -314,11 +314,11 @@ public class Bot : MonoBehaviour
             // Power is clamped to 300..800 before scaling. With Power 500, gear 0 gives 70, gear 1
             // gives 170, and gear 5 uses 0.16 and gives 651. The random offset from -10 to 14 is
             // added afterwards.
-            Gears[g] = (int)(Mathf.Clamp(Power, 300, 800) * 0.14f * (1 + (float)g / 0.7f));
+            Gears[g] = (int)(Mathf.Clamp(Power, 300, 800) * 0.14f * (1 + g / 0.7f));
 
             // The sixth and last gear uses 0.16, as the player's does in Car.Start.
             if(g == 5)
-                Gears[g] = (int)(Mathf.Clamp(Power, 300, 800) * 0.16f * (1 + (float)g / 0.7f));
+                Gears[g] = (int)(Mathf.Clamp(Power, 300, 800) * 0.16f * (1 + g / 0.7f));
 
             Gears[g] += Random.Range(-10, 15); // рандомная разница скорости на передачах
         }
