@@ -32,22 +32,22 @@ public class AndroidInput : MonoBehaviour
 
     // функции, которые вызываются по зажатию кнопок
     // поскольку теги не отображаются в инспекторе, нет смысла выносить их в скрипт Car
-    public virtual void SetGas(bool _bool) // активируем кнопку газ
+    public virtual void SetGas(bool pressed) // активируем кнопку газ
     {
-        Car.GetComponent<Car>().Gas = _bool;
+        Car.GetComponent<Car>().Gas = pressed;
     }
 
-    public virtual void SetNitro(bool _bool) // активируем кнопку нитро
+    public virtual void SetNitro(bool pressed) // активируем кнопку нитро
     {
         // Nitro is turned on and off by toggling the car's nitro object itself.
-        Car.GetComponent<Car>().Nitro.SetActive(_bool);
+        Car.GetComponent<Car>().Nitro.SetActive(pressed);
     }
 
-    public virtual void SetBrake(bool _bool) // активируем кнопку тормоза
+    public virtual void SetBrake(bool pressed) // активируем кнопку тормоза
     {
-        Car.GetComponent<Car>().Brake = _bool;
+        Car.GetComponent<Car>().Brake = pressed;
         // Releasing the brake always clears Reverse, so the shift buttons work again.
-        if (_bool == false)
+        if (pressed == false)
             Car.GetComponent<Car>().Reverse = false;
     }
 

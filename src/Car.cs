@@ -140,19 +140,19 @@ using UnityEngine.UI;
 
 
 	////////////////////////////////Mobile UI actons!!
-	public void SetGas(bool @bool){
-	Gas=@bool;
+	public void SetGas(bool pressed){
+	Gas=pressed;
 	}
 	
-	public void SetBrake(bool @bool){
-	Brake=@bool;
+	public void SetBrake(bool pressed){
+	Brake=pressed;
 	// Letting go of brake always leaves reverse.
-	if (@bool==false)
+	if (pressed==false)
 	Reverse=false;
 	}
 	
-	public void SetEBrake(bool @bool){
-	EBrake=@bool;
+	public void SetEBrake(bool pressed){
+	EBrake=pressed;
 	}
 	
 	
